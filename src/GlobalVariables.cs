@@ -317,14 +317,14 @@ public class GlobalVariables: MonoBehaviour
         SceneManager.LoadScene(level);
 
         // Activation is deferred to end of frame because LoadScene completes on the next frame.
-        StartCoroutine("SetActiveScene", SceneManager.GetSceneAt(level));
+        StartCoroutine("SetActiveScene", SceneManager.GetSceneByBuildIndex(level));
     }
 
     public void RestartLevel()
     {
         SceneManager.LoadScene(level);
 
-        StartCoroutine("SetActiveScene", SceneManager.GetSceneAt(level));
+        StartCoroutine("SetActiveScene", SceneManager.GetSceneByBuildIndex(level));
     }
 
     public void NextLevel()
@@ -335,7 +335,7 @@ public class GlobalVariables: MonoBehaviour
             level++;
             SceneManager.LoadScene(level);
 
-            StartCoroutine("SetActiveScene", SceneManager.GetSceneAt(level));
+            StartCoroutine("SetActiveScene", SceneManager.GetSceneByBuildIndex(level));
         }
         else
         {

@@ -83,9 +83,8 @@ public class UIEffects : MonoBehaviour {
 		{
 			GlobalVariables.level = l;
 			SceneManager.LoadScene (l);
-			// GetSceneAt takes an index among the currently loaded scenes, not a build index, so
-			// this relies on the two lining up.
-			StartCoroutine ("SetActiveScene", SceneManager.GetSceneAt (l));
+			// l is a build index, so the scene is looked up by build index.
+			StartCoroutine ("SetActiveScene", SceneManager.GetSceneByBuildIndex (l));
 		}
 	}
 
