@@ -109,6 +109,7 @@ public static class GameScenes
         Engine.Set(goal.GetComponent<Goal>(), "speechBubbleText", "Over here!");
 
         GameObject grid = Make("GridSystem", null, 0, 0, typeof(GridSystem));
+        Engine.Set(grid.GetComponent<GridSystem>(), "inactiveGridColour", new Color(0.5f, 0.5f, 0.5f));
         var arrows = new[] { ("upArrow", -15), ("downArrow", 15), ("leftArrow", 15), ("rightArrow", -15) };
         foreach (var (field, amount) in arrows)
         {
@@ -123,6 +124,7 @@ public static class GameScenes
         GameObject block = Block("PushableBlock", grid.transform, -16, 14, Pushables, typeof(SpriteRenderer), typeof(PushableBlock));
         block.tag = "PushableBlock";
         Engine.Set(block.GetComponent<PushableBlock>(), "respawnBubbleStrings", new[] { "Back again" });
+        Engine.Set(block.GetComponent<PushableBlock>(), "speechBubbleText", new[] { "Click!" });
         GameObject spikes = Block("Spikes", grid.transform, -17, 16, Hazards, typeof(SpriteRenderer), typeof(Spikes));
         spikes.tag = "Spikes";
         spikes.GetComponent<BoxCollider2D>().isTrigger = true;

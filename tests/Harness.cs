@@ -18,7 +18,7 @@ public abstract class GameTest : IDisposable
         GameScenes.Register();
     }
 
-    public void Dispose() => Assert.Empty(Engine.Errors);
+    public void Dispose() => Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 
     /// <summary>The menu, then level 1 as MenuButtons.Resume loads it, with speech bubbles off.</summary>
     protected static void StartLevel()
@@ -59,7 +59,8 @@ public abstract class GameTest : IDisposable
         Input.SetAxis("Vertical", 0);
     }
 
-    protected static Vector2 Cell(Component c) => new Vector2(Mathf.Round(c.transform.position.x), Mathf.Round(c.transform.position.y));
+    protected static Vector2 Cell(Component c) => Cell(c.gameObject);
+    protected static Vector2 Cell(GameObject g) => new Vector2(Mathf.Round(g.transform.position.x), Mathf.Round(g.transform.position.y));
     protected static GameObject Find(string name) => GameObject.Find(name);
     protected static T Field<T>(object target, string name) => (T)Engine.Get(target, name);
 }
