@@ -205,13 +205,16 @@ public static class GameScenes
 
         GameObject confirm = Ui("SkipWindow", null, typeof(SkipLevel));
         confirm.SetActive(false);
+        // The arrows come first: the shifter's Start flashes them, which needs their own Start to have run.
+        UIArrow left = Ui("LeftArrow", null, typeof(Image), typeof(UIArrow)).GetComponent<UIArrow>();
+        UIArrow right = Ui("RightArrow", null, typeof(Image), typeof(UIArrow)).GetComponent<UIArrow>();
         GameObject shifter = Ui("LevelSelectShifter", null, typeof(LevelSelectShifter));
         var lss = shifter.GetComponent<LevelSelectShifter>();
         Engine.Set(lss, "LevelSelectContainerPrefab", container);
         Engine.Set(lss, "LevelSelectPrefab", button);
         Engine.Set(lss, "confirmWindow", confirm);
-        Engine.Set(lss, "leftLevelArrow", Ui("LeftArrow", null, typeof(Image), typeof(UIArrow)).GetComponent<UIArrow>());
-        Engine.Set(lss, "rightLevelArrow", Ui("RightArrow", null, typeof(Image), typeof(UIArrow)).GetComponent<UIArrow>());
+        Engine.Set(lss, "leftLevelArrow", left);
+        Engine.Set(lss, "rightLevelArrow", right);
         Engine.Set(lss, "categoryText", Ui("Category", null, typeof(Text)).GetComponent<Text>());
         Engine.Set(lss, "categoryStrings", new[] { "1-10", "11-20", "21-30", "31-40", "41-50", "51-60", "61-70", "71-80" });
         Ui("Trophy", null, typeof(Image), typeof(Trophy));
