@@ -104,7 +104,7 @@ public class LevelEndScoreMenu : MonoBehaviour {
 
 		//Analytics Event Calls
 		string levelCompleteStr = "Level Complete";
-		Analytics.CustomEvent (levelCompleteStr, new Dictionary<string, object> { { "Level", levelCompleted -1 }, { "Deaths", deathCount }, { "Time To Completion", Time.timeSinceLevelLoad },
+		Analytics.CustomEvent (levelCompleteStr, new Dictionary<string, object> { { "Level", levelCompleted }, { "Deaths", deathCount }, { "Time To Completion", Time.timeSinceLevelLoad },
 			{ "Mover Kills", GlobalVariables.moverKills },
 			{ "Spike Kills", GlobalVariables.spikeKills },
 			{ "Cannon Kills", GlobalVariables.cannonKills }});

@@ -321,6 +321,7 @@ public class BoardTests : GameTest
         Assert.Same(Find(medal).GetComponent<Image>(), Field<Image>(score.GetComponent<LevelEndScoreMenu>(), "medal"));
         var levelEvent = ServiceRecords.analytics.Single(e => e.name == "Level Complete");
         Assert.Equal(deaths, levelEvent.data["Deaths"]);
+        Assert.Equal(1, levelEvent.data["Level"]);
         Assert.Contains("YOUR_ACHIEVEMENT_ID_LEVEL_1", ServiceRecords.achievements);
     }
 
