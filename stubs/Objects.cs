@@ -153,7 +153,6 @@ namespace UnityEngine
             get => on;
             set { if (on == value) return; on = value; if (this is MonoBehaviour mb) Engine.Refresh(mb); }
         }
-        public bool isActiveAndEnabled => on && gameObject.activeInHierarchy;
     }
 
     public class Coroutine
@@ -181,7 +180,6 @@ namespace UnityEngine
             var routine = Engine.CallFor<IEnumerator>(this, method, value);
             return routine == null ? null : StartCoroutine(routine);
         }
-        public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == (object)this);
     }
 
     public class YieldInstruction { }
