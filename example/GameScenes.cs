@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,12 +36,7 @@ public static class GameScenes
     }
 
     public static GameObject Ui(string name, Transform parent, params Type[] components)
-    {
-        var types = new Type[components.Length + 1];
-        types[0] = typeof(RectTransform);
-        components.CopyTo(types, 1);
-        return Make(name, parent, 0, 0, types);
-    }
+        => Make(name, parent, 0, 0, components.Prepend(typeof(RectTransform)).ToArray());
 
     public static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
@@ -136,10 +132,7 @@ public static class GameScenes
 
     public static GameObject Block(string name, Transform parent, float x, float y, int layer, params Type[] components)
     {
-        var types = new Type[components.Length + 1];
-        types[0] = typeof(BoxCollider2D);
-        components.CopyTo(types, 1);
-        GameObject go = Make(name, parent, x, y, types);
+        GameObject go = Make(name, parent, x, y, components.Prepend(typeof(BoxCollider2D)).ToArray());
         go.layer = layer;
         go.GetComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.9f);
         return go;

@@ -16,14 +16,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.position, new Vector3(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y), 0));
-            }
-        }
+        public override Bounds bounds => Physics2D.Box(transform, size);
     }
 
     public struct RaycastHit2D
@@ -43,6 +36,13 @@ namespace UnityEngine
         static HashSet<(int, int)> touching = new HashSet<(int, int)>();
 
         internal static void Reset() { ignored.Clear(); touching.Clear(); }
+
+        /// <summary>A box of the given size times the absolute lossyScale, centred on the position.</summary>
+        internal static Bounds Box(Transform t, Vector2 size)
+        {
+            Vector3 s = t.lossyScale;
+            return new Bounds(t.position, new Vector3(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y), 0));
+        }
 
         static (int, int) Key(Collider2D a, Collider2D b) => a.id < b.id ? (a.id, b.id) : (b.id, a.id);
 
@@ -172,13 +172,6 @@ namespace UnityEngine
         public Color color = Color.white;
         /// <summary>The sprite's size in units, set by the host.</summary>
         public Vector2 size = Vector2.one;
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.position, new Vector3(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y), 0));
-            }
-        }
+        public override Bounds bounds => Physics2D.Box(transform, size);
     }
 }

@@ -13,6 +13,18 @@ public class BoardTests : GameTest
     static GameObject Add(string name, float x, float y, int layer, params System.Type[] types)
         => GameScenes.Block(name, GridSystem.instance.transform, x, y, layer, types);
 
+    static void AddCanon(float x, float y, Vector2 direction)
+    {
+        GameObject shot = Engine.Prefab("Projectile", typeof(BoxCollider2D), typeof(Projectile));
+        shot.tag = "Projectile";
+        shot.layer = GameScenes.Hazards;
+        shot.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        var canon = Add("Canon", x, y, GameScenes.Walls, typeof(Canon)).GetComponent<Canon>();
+        Engine.Set(canon, "projectile", shot);
+        Engine.Set(canon, "direction", direction);
+        Engine.Set(canon, "noSwopZone", GameScenes.Make("NoSwopZone", null, 0, 0));
+    }
+
     static void Kill()
     {
         Player.SendMessage("Kill");
@@ -238,22 +250,13 @@ public class BoardTests : GameTest
     public void Job12_HazardKillsCountsAndThePlayerRespawnsAtTheCheckpoint(string hazard)
     {
         StartLevel();
-        GameObject zone = GameScenes.Make("NoSwopZone", null, 0, 0);
         if (hazard == "canon")
-        {
-            GameObject shot = Engine.Prefab("Projectile", typeof(BoxCollider2D), typeof(Projectile));
-            shot.tag = "Projectile";
-            shot.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-            var canon = Add("Canon", -15, 16, GameScenes.Walls, typeof(Canon)).GetComponent<Canon>();
-            Engine.Set(canon, "projectile", shot);
-            Engine.Set(canon, "direction", Vector2.down);
-            Engine.Set(canon, "noSwopZone", zone);
-        }
+            AddCanon(-15, 16, Vector2.down);
         else if (hazard == "mover")
         {
             var mover = Add("Mover", -18, 13, 12, typeof(MovingEnemy)).GetComponent<MovingEnemy>();
             Engine.Set(mover, "targetTransform", GameScenes.Make("Target", mover.transform, 6, 0).transform);
-            Engine.Set(mover, "noSwopZone", zone);
+            Engine.Set(mover, "noSwopZone", GameScenes.Make("NoSwopZone", null, 0, 0));
         }
         else if (hazard == "enemy")
             Add("Enemy", -15, 13, 12, typeof(Enemy)).GetComponent<Collider2D>().isTrigger = true;
@@ -276,13 +279,7 @@ public class BoardTests : GameTest
     public void Job12_BlockPushedOntoAProjectileKillsIt()
     {
         StartLevel();
-        GameObject shot = Engine.Prefab("Projectile", typeof(BoxCollider2D), typeof(Projectile));
-        shot.tag = "Projectile";
-        shot.layer = GameScenes.Hazards;
-        var canon = Add("Canon", -15, 19, GameScenes.Walls, typeof(Canon)).GetComponent<Canon>();
-        Engine.Set(canon, "projectile", shot);
-        Engine.Set(canon, "direction", Vector2.down);
-        Engine.Set(canon, "noSwopZone", GameScenes.Make("NoSwopZone", null, 0, 0));
+        AddCanon(-15, 19, Vector2.down);
         Engine.Frame();
         Walk("LLUU");
         Projectile flying = null;
