@@ -125,6 +125,7 @@ namespace UnityEngine
             foreach (var (a, b) in entered)
             {
                 if (a && b) a.SendMessage("OnTriggerEnter2D", b, SendMessageOptions.DontRequireReceiver);
+                // The first receiver may have destroyed either collider.
                 if (a && b) b.SendMessage("OnTriggerEnter2D", a, SendMessageOptions.DontRequireReceiver);
             }
         }
