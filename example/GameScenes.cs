@@ -75,7 +75,7 @@ public static class GameScenes
     }
 
     /// <summary>One level layout in the geometry the scripts assume: the camera at (-15, 15.59) with the player
-    /// and the goal as its children, a playable area 7 cells wide and 10 high, a board of two sections side by
+    /// and the goal as its children, a playable area 7 cells wide and 9 high, a board of two sections side by
     /// side, a wall, a pushable block and spikes.</summary>
     public static void Level()
     {
@@ -90,7 +90,7 @@ public static class GameScenes
         Engine.Set(cam.GetComponent<ForceCameraAlign>(), "tickSound", Clip("Tick", 0.1f));
 
         GameObject gridSprite = Make("GridSprite", cam.transform, 0, 0.41f, typeof(SpriteRenderer));
-        gridSprite.GetComponent<SpriteRenderer>().size = new Vector2(7, 10);
+        gridSprite.GetComponent<SpriteRenderer>().size = new Vector2(7, 9);
         Holder(gridSprite.GetComponent<SpriteRenderer>());
 
         GameObject player = Make("Player", cam.transform, 0, -3.59f, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlayerController));
@@ -168,13 +168,11 @@ public static class GameScenes
         effects.ScoreMenu = score;
 
         GameObject options = Ui("OptionsMenu", overlay.transform);
-        GameObject close = Ui("CloseMenuButton", options.transform, typeof(Button), typeof(CloseMenuButton));
         options.SetActive(false);
         GameObject gear = Ui("GearButton", overlay.transform, typeof(Image), typeof(Button), typeof(GearButton));
         Engine.Set(gear.GetComponent<GearButton>(), "optionsMenu", options);
         Engine.Set(gear.GetComponent<GearButton>(), "backgroundBlockerPrefab", Engine.Prefab("MenuBlocker", typeof(SpriteRenderer)));
         gear.GetComponent<Button>().onClick.AddListener(gear.GetComponent<GearButton>().ToggleOptionsMenu);
-        close.GetComponent<Button>().onClick.AddListener(gear.GetComponent<GearButton>().ToggleOptionsMenu);
 
         GameObject dpad = Ui("Dpad", null);
         dpad.transform.position = new Vector3(540, 200, 0);

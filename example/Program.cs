@@ -71,7 +71,8 @@ public static class Program
         return Engine.Errors.Count == 0 ? 0 : 1;
     }
 
-    static string Cell(Component c) => "(" + Mathf.Round(c.transform.position.x) + ", " + Mathf.Round(c.transform.position.y) + ")";
+    /// <summary>The position as it is, so that a move that ends between cells shows.</summary>
+    static string Cell(Component c) => FormattableString.Invariant($"({c.transform.position.x:0.##}, {c.transform.position.y:0.##})");
 
     static void RunUntil(Action frame, Func<bool> done, float seconds)
     {

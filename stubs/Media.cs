@@ -109,12 +109,12 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
         [NonSerialized] public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        /// <summary>Host: a click reaches onClick only while the button is enabled and its object active.</summary>
+        /// <summary>Host: a tap, handled as inside a frame; it reaches onClick only while the button is enabled and its
+        /// object active.</summary>
         public bool Click()
         {
             if (!enabled || !gameObject.activeInHierarchy) return false;
-            try { onClick.Invoke(); }
-            catch (Exception e) { Engine.LogException(e); }
+            Engine.InFrame(onClick.Invoke);
             return true;
         }
     }

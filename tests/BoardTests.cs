@@ -42,6 +42,8 @@ public class BoardTests : GameTest
         Assert.Equal(new Vector2(-15, 14), Cell(Player));
         Walk("DDLLLL");
         Assert.Equal(new Vector2(-18, 12), Cell(Player));
+        Walk("D");
+        Assert.True(new Vector2(-18, 12) == (Vector2)Player.transform.position, "held on the bottom row's cell");
 
         var arrow = GameScenes.Make("InputArrow", null, 0, 0, typeof(InputArrow)).GetComponent<InputArrow>();
         Engine.Frame();
@@ -50,6 +52,9 @@ public class BoardTests : GameTest
         arrow.ClickUp();
         Tick(2);
         Assert.Equal(new Vector2(-17, 12), Cell(Player));
+
+        Walk("RRRRRRUUUUUUUUU");
+        Assert.True(new Vector2(-12, 20) == (Vector2)Player.transform.position, "held on the top row's cell at the right edge");
     }
 
     [Fact]

@@ -43,7 +43,7 @@ public class MenuTests : GameTest
         Assert.Same(holder, GlobalVariables.instance);
         Assert.Same(holder, Object.FindObjectsOfType<GlobalVariables>().Single());
         Assert.Equal(3.5f, GlobalVariables.playableArea.extents.x);
-        Assert.Equal(5f, GlobalVariables.playableArea.extents.y);
+        Assert.Equal(4.5f, GlobalVariables.playableArea.extents.y);
     }
 
     [Fact]
@@ -308,7 +308,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job20_GearOpensTheOptionsMenuAndAndroidBackClosesIt()
+    public void Job20_GearOpensAndClosesTheOptionsMenuAndAndroidBackFollowsTheFocus()
     {
         PlayerPrefs.SetInt("SpeechBubblesOn", 0);
         Menu();
@@ -316,20 +316,24 @@ public class MenuTests : GameTest
         Engine.RunFor(2f);
         GameObject options = Field<GameObject>(Object.FindObjectOfType<GearButton>(), "optionsMenu");
         GameObject right = Find("rightArrow");
-        Find("GearButton").GetComponent<Button>().Click();
-        Assert.True(options.activeSelf);
-        Assert.True(GearButton.instance.MenuOpen());
-        Assert.False(right.activeSelf);
-        Assert.Same(GearButton.instance.gameObject, Holder.androidFocusMenu);
+        Button gear = Find("GearButton").GetComponent<Button>();
+        for (int i = 0; i < 2; i++)
+        {
+            gear.Click();
+            Engine.Frame();
+            Assert.True(options.activeSelf);
+            Assert.True(GearButton.instance.MenuOpen());
+            Assert.False(right.activeSelf);
+            Assert.Same(gear.gameObject, Holder.androidFocusMenu);
+            gear.Click();
+            Engine.Frame();
+            Assert.False(options.activeSelf);
+            Assert.True(right.activeSelf);
+            Assert.Null(Holder.androidFocusMenu);
+        }
 
         Application.platform = RuntimePlatform.Android;
-        Input.PressKey(KeyCode.Escape);
-        Engine.Frames(2);
-        Assert.False(options.activeSelf);
-        Assert.True(right.activeSelf);
-        Assert.Equal("Level1", Active);
-
-        GearButton.instance.ToggleOptionsMenu();
+        gear.Click();
         var skip = GameScenes.Ui("SkipWindow", options.transform, typeof(SkipLevel));
         Engine.Awaken();
         Assert.Same(skip, Holder.androidFocusMenu);
@@ -337,8 +341,22 @@ public class MenuTests : GameTest
         Engine.Frame();
         Assert.False(skip.activeSelf);
         Assert.True(options.activeSelf);
-        Find("CloseMenuButton").GetComponent<Button>().Click();
+        Input.PressKey(KeyCode.Escape);
+        Engine.Frames(2);
         Assert.False(options.activeSelf);
+        Assert.Null(Holder.androidFocusMenu);
+
+        GameObject panel = GameScenes.Ui("Panel", null, typeof(Button), typeof(CloseMenuButton));
+        panel.GetComponent<Button>().onClick.AddListener(() => panel.SetActive(false));
+        Engine.Awaken();
+        Assert.Same(panel, Holder.androidFocusMenu);
+        Input.PressKey(KeyCode.Escape);
+        Engine.Frames(2);
+        Assert.False(panel.activeSelf);
+        Assert.Equal("Level1", Active);
+        Input.PressKey(KeyCode.Escape);
+        Engine.Frames(2);
+        Assert.Equal("MenuScene", Active);
     }
 
     [Fact]
