@@ -72,6 +72,11 @@ public static class GameScenes
         Make("SoundEffectAudio", null, 0, 0, typeof(AudioSource), typeof(SoundEffectAudio));
         Ui("MenuButtons", null, typeof(Text), typeof(MenuButtons));
         Ui("PlayButton", null, typeof(Text), typeof(PlayButton));
+        // The two labelled toggles: their Start restores the saved settings and writes the labels.
+        var speech = Ui("SpeechBubbleButton", null, typeof(Text), typeof(Button), typeof(MenuButtons)).GetComponent<MenuButtons>();
+        Engine.Set(speech, "loadSpeechText", true).GetComponent<Button>().onClick.AddListener(speech.ToggleSpeechBubbles);
+        var graphics = Ui("GraphicsButton", null, typeof(Text), typeof(Button), typeof(MenuButtons)).GetComponent<MenuButtons>();
+        Engine.Set(graphics, "loadGraphicsText", true).GetComponent<Button>().onClick.AddListener(graphics.ToggleGraphicsSettings);
     }
 
     /// <summary>One level layout in the geometry the scripts assume: the camera at (-15, 15.59) with the player

@@ -72,7 +72,7 @@ public class GlobalVariables: MonoBehaviour
 
         if (PlayerPrefs.HasKey("MasterVolume"))
         {
-            AudioListener.volume = PlayerPrefs.GetFloat("MasterVolume");
+            GetComponent<AudioSource>().volume = PlayerPrefs.GetFloat("MasterVolume");
         }
 
         // Only the first copy survives scene loads, owns the static instance and starts music and
@@ -293,6 +293,7 @@ public class GlobalVariables: MonoBehaviour
         spikeKills = 0;
 
         funkObjects = FindObjectsOfType<SpritePulse>();
+        ApplyGraphicsSetting();
         GameObject levelTextObject = GameObject.Find("LevelText");
         Text LevelText = levelTextObject ? levelTextObject.GetComponent<Text>() : null;
         if(LevelText)
@@ -360,7 +361,14 @@ public class GlobalVariables: MonoBehaviour
     {
         graphicsSetting = gS;
         PlayerPrefs.SetInt("Graphics", (int)graphicsSetting);
+        ApplyGraphicsSetting();
+    }
 
+    /// <summary>
+    /// Hands the setting in force to the pulses of the loaded scene.
+    /// </summary>
+    void ApplyGraphicsSetting()
+    {
         // Refreshes the cache only when empty, for example before any level has loaded.
         if (funkObjects.Length <= 0)
         {

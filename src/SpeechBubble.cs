@@ -23,6 +23,7 @@ public class SpeechBubble : MonoBehaviour
 	    if (!instance)
 	    {
 	        instance = this;
+	        bubblesOnScreen = 0;
 	        DontDestroyOnLoad(this.gameObject);
 	    }
 	}

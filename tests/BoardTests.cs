@@ -347,7 +347,7 @@ public class BoardTests : GameTest
     public void Job15_BubbleOnlyNearTheCameraOneAtATimeHiddenAfterTwoSeconds()
     {
         StartLevel();
-        GlobalVariables.speechBubblesOn = true;
+        GlobalVariables.instance.ToggleSpeechBubbles();
         SpeechBubble bubble = SpeechBubble.instance;
         Find("Goal").GetComponent<Goal>().InitiateSpeech();
         Assert.True(bubble.gameObject.activeSelf);
@@ -360,6 +360,17 @@ public class BoardTests : GameTest
 
         bubble.InitiateBubble(Find("Minimap1").transform, "Too far", Color.black, Color.white);
         Assert.False(bubble.gameObject.activeSelf);
+
+        // Left while a bubble shows: it goes with the level, and the next level's talkers still speak.
+        bubble.InitiateBubble(Block.transform, "Bye", Color.black, Color.white);
+        Assert.False(SpeechBubble.SpeechBubbleCanBeSpawned());
+        GlobalVariables.instance.RestartLevel();
+        Engine.Frames(2);
+        var talker = Block.GetComponent<PushableBlock>();
+        Engine.Set(Engine.Set(talker, "introducingUnit", true), "initializationSpeech", "Hello");
+        Engine.RunFor(2.6f);
+        Assert.Same(talker.transform, SpeechBubble.instance.transform.parent);
+        Assert.Equal("Hello", Field<Text>(SpeechBubble.instance, "text").text);
         GlobalVariables.instance.ToggleSpeechBubbles();
         Assert.False(SpeechBubble.SpeechBubbleCanBeSpawned());
         Assert.Equal(0, PlayerPrefs.GetInt("SpeechBubblesOn"));

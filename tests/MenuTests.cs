@@ -32,7 +32,8 @@ public class MenuTests : GameTest
         GlobalVariables holder = Holder;
         AudioSource music = holder.GetComponent<AudioSource>();
         Assert.False(GlobalVariables.speechBubblesOn);
-        Assert.Equal(0.3f, AudioListener.volume);
+        Assert.Equal(0.3f, music.volume);
+        Assert.Equal(1f, AudioListener.volume);
         Assert.True(ServiceRecords.playGamesActivated);
         Assert.True(music.isPlaying);
         Assert.Same(holder.GetCurrentAudioClip(), music.clip);
@@ -166,10 +167,8 @@ public class MenuTests : GameTest
     {
         PlayerPrefs.SetInt("level", 5);
         Menu();
-        var speech = Ui<MenuButtons>("Speech", typeof(Text));
-        Engine.Set(speech, "loadSpeechText", true);
-        var graphics = Ui<MenuButtons>("Graphics", typeof(Text));
-        Engine.Set(graphics, "loadGraphicsText", true);
+        var speech = Find("SpeechBubbleButton").GetComponent<MenuButtons>();
+        var graphics = Find("GraphicsButton").GetComponent<MenuButtons>();
         GameObject main = GameScenes.Ui("Main", null), grid = GameScenes.Ui("Grid", null);
         Engine.Set(speech, "mainMenuHolder", main);
         Engine.Set(speech, "levelSelectGrid", new[] { grid });
@@ -405,28 +404,31 @@ public class MenuTests : GameTest
             var pulse = GameScenes.Make("Pulse", null, -15, 14, typeof(SpriteRenderer), typeof(SpritePulse));
             Engine.Set(pulse.GetComponent<SpritePulse>(), "canFunk", true);
         });
+        PlayerPrefs.SetInt("Graphics", (int)GraphicsSetting.Performant);
         Menu();
         SceneManager.LoadScene(level);
         Engine.Frames(2);
         SpriteRenderer sprite = Find("Pulse").GetComponent<SpriteRenderer>();
         var pulse = sprite.GetComponent<SpritePulse>();
-        Engine.RunFor(1.5f);
-        Assert.NotEqual(Color.white, sprite.color);
-
-        Holder.SetGraphicsSettings(GraphicsSetting.Fastest);
         Assert.False(pulse.enabled);
-        Assert.Equal((int)GraphicsSetting.Performant, PlayerPrefs.GetInt("Graphics"));
         Color still = sprite.color;
         Engine.RunFor(2f);
         Assert.Equal(still, sprite.color);
+        Assert.Equal((int)GraphicsSetting.Performant, PlayerPrefs.GetInt("Graphics"));
+
+        Holder.SetGraphicsSettings(GraphicsSetting.Pretty);
+        Assert.True(pulse.enabled);
+        Engine.RunFor(1.5f);
+        Assert.NotEqual(still, sprite.color);
 
         Input.PressButton("FunkMode");
         Engine.Frame();
-        Assert.Equal(GraphicsSetting.Funk, GlobalVariables.graphicsSetting);
-        Holder.SetGraphicsSettings(GraphicsSetting.Funk);
+        SceneManager.LoadScene(level);
+        Engine.Frames(2);
+        pulse = Find("Pulse").GetComponent<SpritePulse>();
         Assert.True(pulse.enabled);
-        Engine.RunFor(1f);
-        Assert.NotEqual(still, sprite.color);
+        Assert.Equal(GraphicsSetting.Funk, pulse.graphicSetting);
+        Assert.Equal((int)GraphicsSetting.Pretty, PlayerPrefs.GetInt("Graphics"));
     }
 
     [Fact]
