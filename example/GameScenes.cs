@@ -84,7 +84,9 @@ public static class GameScenes
     /// side, a wall, a pushable block and spikes.</summary>
     public static void Level()
     {
+        // The reveal shrinks each blocker from scale 100 and grows it back to 100.
         GameObject blocker = Engine.Prefab("BackgroundBlocker", typeof(SpriteRenderer));
+        blocker.transform.localScale = new Vector3(100, 100, 1);
         GameObject death = Engine.Prefab("Death", typeof(SpriteRenderer), typeof(ExpireTimer));
         Engine.Set(death.GetComponent<ExpireTimer>(), "time", 0.5f);
 

@@ -46,8 +46,8 @@ public class Canon : FrameRunner {
         RaycastHit2D[] hit = Physics2D.RaycastAll(pos, direction, 1f, layerMask);
 
         // The last play time is static, so all cannons share one sound gate and the clip never
-        // overlaps itself.
-        if (fireSound && AS && Time.timeSinceLevelLoad - lastSoundTime >= fireSound.length) {
+        // overlaps itself; a time from a level that ran longer opens the gate.
+        if (fireSound && AS && (Time.timeSinceLevelLoad - lastSoundTime >= fireSound.length || Time.timeSinceLevelLoad < lastSoundTime)) {
             lastSoundTime = Time.timeSinceLevelLoad;
             AS.PlayOneShot(fireSound);
         }
@@ -115,15 +115,15 @@ public class Canon : FrameRunner {
                 float dist;
                 if (Mathf.Abs(pdif.x) > Mathf.Abs(pdif.y)) {
                     if (Mathf.Sign(d.x) != Mathf.Sign(pdif.x)) { continue; }
-                    dist = (pdif.x);
+                    dist = Mathf.Abs(pdif.x);
                 } else {
                     if (Mathf.Sign(d.y) != Mathf.Sign(pdif.y)) { continue; }
-                    dist = (pdif.y);
+                    dist = Mathf.Abs(pdif.y);
                 }
                 if (thisCol && thisCol == persistents[p]) { continue; }
                 if (dist < shortestDist) {
-                    if ((d.x == 0 && pdif.x < 0.8f) ||
-                        (d.y == 0 && pdif.y < 0.8f)) {
+                    if ((d.x == 0 && Mathf.Abs(pdif.x) < 0.8f) ||
+                        (d.y == 0 && Mathf.Abs(pdif.y) < 0.8f)) {
                         shortestDist = dist;
                     }
                 }

@@ -20,9 +20,11 @@ public class CloseMenuButton : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape) && Application.platform == RuntimePlatform.Android) {
             if (GlobalVariables.instance.androidFocusMenu == gameObject) {
                 GetComponent<Button>().onClick.Invoke();
-                // Focus is restored at the end of the frame, so another back handler in the same
-                // frame does not see this menu as focused.
-                StartCoroutine("ResetFocus");
+                // Focus is restored at the end of the frame, by the holder as the click may have
+                // hidden this menu, so another back handler in the same frame still sees this
+                // menu as focused.
+                GlobalVariables.instance.androidFocusMenu = gameObject;
+                GlobalVariables.instance.StartCoroutine(ResetFocus());
             }
         }
 	}

@@ -58,10 +58,9 @@ public class ForceCameraAlign : MonoBehaviour {
             if (revealTracker[i] && backgroundBlockers[i] && backgroundBlockers[i].activeInHierarchy) {
                 if (!endLevel) {
                     Vector3 newScale = backgroundBlockers[i].transform.localScale;
-                    // Min with 0 keeps the scale at or below zero, so the next check hides the
-                    // block on its first pass.
-                    newScale.x = Mathf.Min(0, newScale.x - Time.deltaTime * 200f);
-                    newScale.y = Mathf.Min(0f, newScale.y - Time.deltaTime * 200f);
+                    // Shrinks by 200 a second, not below zero; the block hides at 2.
+                    newScale.x = Mathf.Max(0, newScale.x - Time.deltaTime * 200f);
+                    newScale.y = Mathf.Max(0f, newScale.y - Time.deltaTime * 200f);
                     backgroundBlockers[i].transform.localScale = newScale;
                     if (newScale.x <= 2f) {
                         backgroundBlockers[i].SetActive(false);
@@ -69,10 +68,9 @@ public class ForceCameraAlign : MonoBehaviour {
                 } else {
                     if (!finishTracker[i]) {
                         Vector3 newScale = backgroundBlockers[i].transform.localScale;
-                        // Max with 100 sets the scale to at least 100, so each block counts as
-                        // finished in one step.
-                        newScale.x = Mathf.Max(100f, newScale.x + Time.deltaTime * 200f);
-                        newScale.y = Mathf.Max(100f, newScale.y + Time.deltaTime * 200f);
+                        // Grows by 200 a second up to 100; the block counts as finished at 98.
+                        newScale.x = Mathf.Min(100f, newScale.x + Time.deltaTime * 200f);
+                        newScale.y = Mathf.Min(100f, newScale.y + Time.deltaTime * 200f);
                         backgroundBlockers[i].transform.localScale = newScale;
                         if (newScale.x >= 98f) {
                             finishCounter++;
@@ -134,7 +132,7 @@ public class ForceCameraAlign : MonoBehaviour {
                 if (reveal) {
                     pitch += .075f;
                 } else {
-                    pitch -= .1f;
+                    pitch -= .075f;
                 }
                 yield return new WaitForSeconds(tickSound.length);
             }

@@ -40,6 +40,9 @@ public class GearButton : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape) && Application.platform == RuntimePlatform.Android) {
             if (GlobalVariables.instance.androidFocusMenu == gameObject) {
                 GetComponent<Button>().onClick.Invoke();
+                // Closing gave focus back at once; it is held to the end of the frame so another
+                // back handler does not take this same press.
+                GlobalVariables.instance.androidFocusMenu = gameObject;
                 StartCoroutine("ResetFocus");
             }
         }

@@ -141,9 +141,8 @@ public class GlobalVariables: MonoBehaviour
             songDuration -= Time.deltaTime;
         }
 
-        // Advances when the countdown runs out; with an empty songList this would index out of
-        // range.
-        if (songDuration <= 0)
+        // Advances when the countdown runs out; an empty songList, as in Awake, plays nothing.
+        if (songDuration <= 0 && songList.Length > 0)
         {
             PlayNextSong();
         }
@@ -154,7 +153,7 @@ public class GlobalVariables: MonoBehaviour
         if (Input.GetButtonDown("Back"))
         {
             SceneManager.LoadScene("LevelSelector");
-            SceneManager.SetActiveScene(SceneManager.GetSceneByName("LevelSelector"));
+            StartCoroutine("SetActiveScene", SceneManager.GetSceneByName("LevelSelector"));
         }
 
         // Skipped while the Android focus menu is assigned; otherwise Escape goes to the menu, or

@@ -311,6 +311,14 @@ public class GridSystem : MonoBehaviour
                 {
                     v2.x = Mathf.Clamp (v2.x, -15, 15) * shiftDirection.x;
                     v2.y = Mathf.Clamp (v2.y, -15, 15) * shiftDirection.y;
+
+                    // A drag that turns back the other way is checked again for that way, with the
+                    // board back on its section as for the first check.
+                    if (Vector2.Dot (v2, (Vector2)transform.position - targetPosition) < 0)
+                    {
+                        transform.position = targetPosition;
+                        successfulShift = CheckPersistents (-v2);
+                    }
                 }
 
                 // Check if target is a valid direction
@@ -351,7 +359,7 @@ public class GridSystem : MonoBehaviour
         Vector2 cameraPos = Camera.main.transform.position;
 
         // Distant spikes get collision on so the overlap tests below can see them; ResetCollision
-        // undoes it on success.
+        // undoes it afterwards.
         for (int i = 0; i < spikeArray.Length; i++)
         {
             float tempDist = Vector2.Distance(cameraPos, spikeArray[i].transform.position);
@@ -368,6 +376,7 @@ public class GridSystem : MonoBehaviour
         //Cannon and mover mask
         int cannonMask = 13056;
         int moverMask = 29440;
+        bool clear = true;
 
         for (int i = 0; i < persistentObjects.Count; i++)
         {
@@ -397,8 +406,9 @@ public class GridSystem : MonoBehaviour
 					
 				if (c2d != null)
 				{
-					// Returns at the first hit, skipping the spike reset below.
-					return false;
+					// Stops at the first hit; the spikes are still reset below.
+					clear = false;
+					break;
 				}
             }
         }
@@ -412,7 +422,7 @@ public class GridSystem : MonoBehaviour
             }
         }
 
-        return true;
+        return clear;
     }
 
     void CheckSwopOptions()

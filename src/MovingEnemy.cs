@@ -109,8 +109,7 @@ public class MovingEnemy : FrameRunner
             RaycastHit2D[] hits = Physics2D.LinecastAll(point, point + direction, layerMask);
             for (int i = 0; i < hits.Length; ++i)
             {
-                // The inner loop keeps flipping for every other collider in the same hit list, so
-                // an even number of hits can leave the leg unchanged.
+                // One blocking collider flips the leg once, however many the probe found.
                 if (hits[i].collider != GetComponent<Collider2D>())
                 {
                     ++targets;
@@ -118,6 +117,7 @@ public class MovingEnemy : FrameRunner
                     returning = !returning;
                     target = ResetTarget();
                     ResetDirection(target);
+                    break;
                 }
             }
         }
@@ -305,20 +305,20 @@ public class MovingEnemy : FrameRunner
                     // Blocks behind the travel direction on the dominant axis are ignored.
                     if (Mathf.Sign(d.x) != Mathf.Sign(posDif.x))
                         continue;
-                    dif = posDif.x;
+                    dif = Mathf.Abs(posDif.x);
                 }
                 else
                 {
                     if (Mathf.Sign(d.y) != Mathf.Sign(posDif.y))
                         continue;
-                    dif = posDif.y;
+                    dif = Mathf.Abs(posDif.y);
                 }
 
                 if (collider && collider == cols[i])
                     continue;
                 if (dif < dist)
                 {
-                    if ((d.x == 0.0f && posDif.x < 0.8f) || (d.y == 0.0f && posDif.y < 0.8f))
+                    if ((d.x == 0.0f && Mathf.Abs(posDif.x) < 0.8f) || (d.y == 0.0f && Mathf.Abs(posDif.y) < 0.8f))
                         dist = dif;
                 }
             }

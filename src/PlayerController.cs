@@ -185,12 +185,12 @@ public class PlayerController : FrameRunner
             }
             else
             {
-                // When a wall blocks the way, all further identical queued steps are skipped so
-                // they are not replayed against the wall.
+                // When a wall blocks the way, the queued steps that follow in the same direction
+                // are skipped so they are not replayed against the wall.
                 int originalMovementNumber = movementNumber;
                 for (int i = originalMovementNumber; i < movementQueue.Count; i++)
                 {
-                    if (movementQueue[i] == movementQueue[originalMovementNumber])
+                    if (movementQueue[i] == direction)
                     {
                         ++movementNumber;
                     }

@@ -81,7 +81,7 @@ public class PowerSwitch : MonoBehaviour
             // Range 0 to 99 with a cap of 24 gives a 25 in 100 chance of a bubble.
             if (SpeechBubble.SpeechBubbleCanBeSpawned() && Random.Range(0, 100) <= 24)
             {
-                SpeechBubble.instance.InitiateBubble(transform, speechBubblePowerOffText[Random.Range(0, speechBubblePowerOffText.Length)],
+                SpeechBubble.instance.InitiateBubble(transform, speechBubblePowerOnText[Random.Range(0, speechBubblePowerOnText.Length)],
                                                      textBubbleColour, bubbleColour);
             }
         }
@@ -90,7 +90,7 @@ public class PowerSwitch : MonoBehaviour
             sprite.sprite = sprites[1];
             if (SpeechBubble.SpeechBubbleCanBeSpawned() && Random.Range(0, 100) <= 24)
             {
-                SpeechBubble.instance.InitiateBubble(transform, speechBubblePowerOnText[Random.Range(0, speechBubblePowerOnText.Length)],
+                SpeechBubble.instance.InitiateBubble(transform, speechBubblePowerOffText[Random.Range(0, speechBubblePowerOffText.Length)],
                                                      textBubbleColour, bubbleColour);
             }
         }

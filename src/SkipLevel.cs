@@ -37,9 +37,10 @@ public class SkipLevel : MonoBehaviour
             GlobalVariables.instance.androidFocusMenu == this.gameObject)
         {
             gameObject.SetActive(false);
-            // Focus is restored again after the frame ends, so another menu checking this same
-            // Escape press still sees this panel as focused.
-            StartCoroutine("ResetFocus");
+            // Focus is restored after the frame ends, by the holder as this panel is now inactive,
+            // so another menu checking this same Escape press still sees this panel as focused.
+            GlobalVariables.instance.androidFocusMenu = gameObject;
+            GlobalVariables.instance.StartCoroutine(ResetFocus());
         }
     }
 

@@ -14,7 +14,7 @@ public class Spikes : FrameRunner {	//C# CLASS
 
     /// <summary>
     /// Static, so all spikes share one cooldown and never overlap the clip. The timer is measured
-    /// from level load.
+    /// from level load; a time from a level that ran longer opens the gate.
     /// </summary>
     private static float lastSoundTime;
 
@@ -60,7 +60,7 @@ public class Spikes : FrameRunner {	//C# CLASS
             }
 
             // Only spikes within 8 units of the player make a sound.
-            if (spikeSound && AS && (Time.timeSinceLevelLoad - lastSoundTime) >= spikeSound.length && Vector2.Distance(PlayerController.instance.transform.position, transform.position) <= 8.0f)
+            if (spikeSound && AS && ((Time.timeSinceLevelLoad - lastSoundTime) >= spikeSound.length || Time.timeSinceLevelLoad < lastSoundTime) && Vector2.Distance(PlayerController.instance.transform.position, transform.position) <= 8.0f)
             {
                 lastSoundTime = Time.timeSinceLevelLoad;
                 AS.PlayOneShot(spikeSound);

@@ -117,7 +117,7 @@ namespace UnityEngine.SceneManagement
 
         public static bool SetActiveScene(Scene scene)
         {
-            if (!scene.isLoaded) return false;
+            if (!scene.isLoaded) throw new ArgumentException("SetActiveScene failed: scene '" + scene.name + "' is not loaded");
             Engine.activeScene = scene.buildIndex;
             return true;
         }

@@ -13,7 +13,7 @@ public class BoardTests : GameTest
     static GameObject Add(string name, float x, float y, int layer, params System.Type[] types)
         => GameScenes.Block(name, GridSystem.instance.transform, x, y, layer, types);
 
-    static void AddCanon(float x, float y, Vector2 direction)
+    static Canon AddCanon(float x, float y, Vector2 direction)
     {
         GameObject shot = Engine.Prefab("Projectile", typeof(BoxCollider2D), typeof(Projectile));
         shot.tag = "Projectile";
@@ -23,6 +23,14 @@ public class BoardTests : GameTest
         Engine.Set(canon, "projectile", shot);
         Engine.Set(canon, "direction", direction);
         Engine.Set(canon, "noSwopZone", GameScenes.Make("NoSwopZone", null, 0, 0));
+        return canon;
+    }
+
+    static GameObject AddPersistent(string name, float x, float y, int layer)
+    {
+        GameObject persistent = Add(name, x, y, layer, typeof(PersistentObject));
+        persistent.GetComponent<PersistentObject>().persistentHighlightPrefab = Engine.Prefab("Highlight", typeof(Animator));
+        return persistent;
     }
 
     static void Kill()
@@ -40,13 +48,22 @@ public class BoardTests : GameTest
         Assert.Equal(new Vector2(-15, 14), Cell(Player));
         Walk("R");
         Assert.Equal(new Vector2(-15, 14), Cell(Player));
-        Walk("DDLLLL");
+
+        var arrow = GameScenes.Make("InputArrow", null, 0, 0, typeof(InputArrow)).GetComponent<InputArrow>();
+        Engine.Frame();
+        foreach (int tap in new[] { 1, 2 })
+        {
+            arrow.ClickDown(tap);
+            arrow.ClickUp();
+        }
+        Tick(2);
+        Assert.Equal(new Vector2(-15, 15), Cell(Player));
+
+        Walk("DDDLLLL");
         Assert.Equal(new Vector2(-18, 12), Cell(Player));
         Walk("D");
         Assert.True(new Vector2(-18, 12) == (Vector2)Player.transform.position, "held on the bottom row's cell");
 
-        var arrow = GameScenes.Make("InputArrow", null, 0, 0, typeof(InputArrow)).GetComponent<InputArrow>();
-        Engine.Frame();
         arrow.ClickDown(1);
         Tick();
         arrow.ClickUp();
@@ -108,16 +125,18 @@ public class BoardTests : GameTest
         Assert.True(GridSystem.instance.snap);
     }
 
-    static void Drag(float fromX, float toX, float y)
+    /// <summary>A touch along the screen's x through each point of the path, five moves between two points.</summary>
+    static void Drag(float y, params float[] path)
     {
-        Input.SetTouches(new Touch(3, new Vector2(fromX, y), TouchPhase.Began));
+        Input.SetTouches(new Touch(3, new Vector2(path[0], y), TouchPhase.Began));
         Engine.Frame();
-        for (int i = 1; i <= 5; i++)
-        {
-            Input.SetTouches(new Touch(3, new Vector2(fromX + (toX - fromX) * i / 5, y), TouchPhase.Moved));
-            Engine.Frame();
-        }
-        Input.SetTouches(new Touch(3, new Vector2(toX, y), TouchPhase.Ended));
+        for (int p = 1; p < path.Length; p++)
+            for (int i = 1; i <= 5; i++)
+            {
+                Input.SetTouches(new Touch(3, new Vector2(path[p - 1] + (path[p] - path[p - 1]) * i / 5, y), TouchPhase.Moved));
+                Engine.Frame();
+            }
+        Input.SetTouches(new Touch(3, new Vector2(path[path.Length - 1], y), TouchPhase.Ended));
         Engine.Frame();
         Input.SetTouches();
         Engine.RunFor(1.5f);
@@ -130,15 +149,35 @@ public class BoardTests : GameTest
         StartLevel();
         Engine.RunFor(2f);
         Transform grid = GridSystem.instance.transform;
-        Drag(1000, 950, 1000);
+        Drag(1000, 1000, 950);
         Assert.Equal(0f, grid.position.x);
         Assert.True(GridSystem.instance.snap);
-        Drag(540, 40, 200);
+        Drag(200, 540, 40);
         Assert.Equal(0f, grid.position.x);
         Assert.Equal(-1, TouchInput.joystickID);
-        Drag(1000, 40, 1000);
+        Drag(1000, 1000, 40);
         Assert.Equal(-15f, grid.position.x);
         Assert.Equal(-1, TouchInput.shiftID);
+    }
+
+    [Fact]
+    public void Job07_ADragThatTurnsBackIsCheckedForBlockersTheNewWay()
+    {
+        TouchInput.shiftID = TouchInput.joystickID = -1;
+        StartLevel();
+        Engine.RunFor(2f);
+        GridSystem grid = GridSystem.instance;
+        // A third section on the left; a persistent wall that would land on a wall if the board slid left.
+        GameObject left = GameScenes.Make("Minimap2", grid.transform, -30, 15.59f, typeof(SpriteRenderer));
+        Field<System.Collections.Generic.List<SpriteRenderer>>(grid, "minimapSprites").Add(left.GetComponent<SpriteRenderer>());
+        grid.SendMessage("ResetShiftArrows");
+        Engine.Set(AddPersistent("Persistent", -12, 18, GameScenes.Walls).GetComponent<PersistentObject>(), "persistent", true);
+        Add("WallInSectionTwo", 3, 18, GameScenes.Walls);
+        Engine.Frame();
+        Drag(1000, 1000, 1400, 40);
+        Assert.Equal(0f, grid.transform.position.x);
+        Drag(1000, 1000, 600, 1960);
+        Assert.Equal(15f, grid.transform.position.x);
     }
 
     [Fact]
@@ -206,9 +245,7 @@ public class BoardTests : GameTest
     public void Job10_PowerSwitchFlipsPersistenceAndReversesConveyors()
     {
         StartLevel();
-        GameObject highlight = Engine.Prefab("Highlight", typeof(Animator));
-        GameObject persistent = Add("Persistent", -12, 18, GameScenes.Walls, typeof(PersistentObject));
-        persistent.GetComponent<PersistentObject>().persistentHighlightPrefab = highlight;
+        GameObject persistent = AddPersistent("Persistent", -12, 18, GameScenes.Walls);
         GameObject belt = Add("Belt", -13, 18, 11, typeof(Animator), typeof(ConveyorBelt));
         Engine.Set(belt.GetComponent<ConveyorBelt>(), "direction", FrameRunner.Direction.right);
         GameObject power = Add("PowerSwitch", -15, 13, 0, typeof(SpriteRenderer), typeof(PowerSwitch));
@@ -280,6 +317,49 @@ public class BoardTests : GameTest
         Assert.Equal(hazard == "mover" ? 1 : 0, GlobalVariables.moverKills);
     }
 
+    [Theory]
+    [InlineData("spikeSound")]
+    [InlineData("fireSound")]
+    public void Job12_HazardSoundsPlayAgainSoonAfterARestart(string sound)
+    {
+        StartLevel();
+        for (int run = 0; run < 2; run++)
+        {
+            MonoBehaviour hazard = sound == "spikeSound" ? Find("Spikes").GetComponent<Spikes>() : AddCanon(-12, 19, Vector2.left);
+            AudioClip clip = GameScenes.Clip("Sound" + run, 0.5f);
+            Engine.Set(hazard, sound, clip);
+            Engine.RunFor(run == 0 ? 20f : 2f);
+            Assert.Contains(clip, SoundEffectAudio.audioSource.oneShots);
+            GlobalVariables.instance.RestartLevel();
+            Engine.Frame();
+        }
+    }
+
+    [Fact]
+    public void Job12_MoverNoSwopZoneEndsAtTheFirstPersistentBlockOnItsLane()
+    {
+        StartLevel();
+        GameObject block = AddPersistent("PersistentBlock", -15, 18, GameScenes.Pushables);
+        block.tag = "PushableBlock";
+        Engine.Set(block.GetComponent<PersistentObject>(), "persistent", true);
+        // Movers in a section placed on the camera, so their positions compare with the block's on the camera.
+        Transform section = GameScenes.Make("Section", GridSystem.instance.transform, -15, 16).transform;
+        GameObject MoverZone(float x, float y, float toX, float toY)
+        {
+            var mover = GameScenes.Block("Mover", section, x, y, 12, typeof(MovingEnemy)).GetComponent<MovingEnemy>();
+            Engine.Set(mover, "targetTransform", GameScenes.Make("Target", mover.transform, toX, toY).transform);
+            GameObject zone = GameScenes.Make("NoSwopZone", null, 0, 0);
+            Engine.Set(mover, "noSwopZone", zone);
+            return zone;
+        }
+        GameObject leftward = MoverZone(3, 2, -5, 0), upward = MoverZone(2, -3, 0, 6);
+        Engine.Set(GlobalVariables.instance, "frameTracker", 0.0);
+        Engine.Frame();
+        Assert.Equal(-13.5f, leftward.transform.position.x, 3);
+        Assert.Equal(3.8f, leftward.transform.localScale.x, 3);
+        Assert.Equal(6.8f, upward.transform.localScale.y, 3);
+    }
+
     [Fact]
     public void Job12_BlockPushedOntoAProjectileKillsIt()
     {
@@ -313,8 +393,12 @@ public class BoardTests : GameTest
         Walk("D");
         Assert.Equal(new Vector2(-15, 20), Cell(Player));
         GameObject score = Object.FindObjectOfType<UIEffects>().ScoreMenu;
-        Engine.RunFor(3f);
+        var blockers = Camera.main.transform.Cast<Transform>().Where(t => t.name.StartsWith("BackgroundBlocker")).ToList();
+        Engine.RunFor(1f);
+        Assert.Contains(blockers, b => b.gameObject.activeSelf && b.localScale.x > 2 && b.localScale.x < 98);
+        Engine.RunFor(2f);
         Assert.True(score.activeSelf);
+        Assert.All(blockers, b => Assert.Equal(100f, b.localScale.x));
         Assert.Equal(saved, PlayerPrefs.GetInt("Medals1"));
         Assert.Equal(1, PlayerPrefs.GetInt("Medals2"));
         Assert.Equal(3, PlayerPrefs.GetInt("level"));
@@ -337,7 +421,9 @@ public class BoardTests : GameTest
         Assert.Equal(70, blockers.Count);
         GameObject right = Field<GameObject>(GridSystem.instance, "rightArrow");
         Assert.False(right.activeSelf);
-        Engine.RunFor(2f);
+        Engine.RunFor(0.3f);
+        Assert.Contains(blockers, b => b.gameObject.activeSelf && b.localScale.x > 2 && b.localScale.x < 100);
+        Engine.RunFor(1.7f);
         Assert.All(blockers, b => Assert.False(b.gameObject.activeSelf));
         Assert.True(right.activeSelf);
         Assert.NotEmpty(cam.GetComponent<AudioSource>().oneShots);

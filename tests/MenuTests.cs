@@ -85,6 +85,11 @@ public class MenuTests : GameTest
         Assert.False(music.isPlaying);
         Assert.True(pause.resumeButton.activeSelf);
         Assert.False(pause.gameObject.activeSelf);
+
+        Engine.Set(Holder, "songList", new AudioClip[0]);
+        Engine.Set(Holder, "songDuration", 0f);
+        Engine.Frames(2);
+        Assert.Same(songs[0], music.clip);
     }
 
     [Fact]
@@ -331,31 +336,44 @@ public class MenuTests : GameTest
             Assert.Null(Holder.androidFocusMenu);
         }
 
+        // Each back press closes only the menu that holds the focus, whichever runs its Update first.
         Application.platform = RuntimePlatform.Android;
+        var skip = GameScenes.Ui("SkipWindow", null, typeof(SkipLevel));
+        GameObject inner = Panel("Inner"), outer = Panel("Outer");
+        skip.SetActive(false);
+        inner.SetActive(false);
+        Engine.Awaken();
         gear.Click();
-        var skip = GameScenes.Ui("SkipWindow", options.transform, typeof(SkipLevel));
-        Engine.Awaken();
-        Assert.Same(skip, Holder.androidFocusMenu);
-        Input.PressKey(KeyCode.Escape);
-        Engine.Frame();
-        Assert.False(skip.activeSelf);
-        Assert.True(options.activeSelf);
-        Input.PressKey(KeyCode.Escape);
-        Engine.Frames(2);
+        Back();
         Assert.False(options.activeSelf);
-        Assert.Null(Holder.androidFocusMenu);
-
-        GameObject panel = GameScenes.Ui("Panel", null, typeof(Button), typeof(CloseMenuButton));
-        panel.GetComponent<Button>().onClick.AddListener(() => panel.SetActive(false));
+        Assert.Same(outer, Holder.androidFocusMenu);
+        inner.SetActive(true);
         Engine.Awaken();
-        Assert.Same(panel, Holder.androidFocusMenu);
-        Input.PressKey(KeyCode.Escape);
-        Engine.Frames(2);
-        Assert.False(panel.activeSelf);
+        skip.SetActive(true);
+        Engine.Awaken();
+        GameObject[] stack = { skip, inner, outer };
+        for (int i = 0; i < stack.Length; i++)
+        {
+            Back();
+            for (int j = 0; j < stack.Length; j++) Assert.Equal(j > i, stack[j].activeSelf);
+        }
+        Assert.Null(Holder.androidFocusMenu);
         Assert.Equal("Level1", Active);
+        Back();
+        Assert.Equal("MenuScene", Active);
+    }
+
+    static GameObject Panel(string name)
+    {
+        GameObject panel = GameScenes.Ui(name, null, typeof(Button), typeof(CloseMenuButton));
+        panel.GetComponent<Button>().onClick.AddListener(() => panel.SetActive(false));
+        return panel;
+    }
+
+    static void Back()
+    {
         Input.PressKey(KeyCode.Escape);
         Engine.Frames(2);
-        Assert.Equal("MenuScene", Active);
     }
 
     [Fact]
