@@ -9,6 +9,8 @@ public class BoardTests : GameTest
 {
     static PlayerController Player => PlayerController.instance;
     static GameObject Block => Find("PushableBlock");
+    static System.Collections.Generic.List<Transform> Blockers
+        => Camera.main.transform.Cast<Transform>().Where(t => t.name.StartsWith("BackgroundBlocker")).ToList();
 
     static GameObject Add(string name, float x, float y, int layer, params System.Type[] types)
         => GameScenes.Block(name, GridSystem.instance.transform, x, y, layer, types);
@@ -393,7 +395,7 @@ public class BoardTests : GameTest
         Walk("D");
         Assert.Equal(new Vector2(-15, 20), Cell(Player));
         GameObject score = Object.FindObjectOfType<UIEffects>().ScoreMenu;
-        var blockers = Camera.main.transform.Cast<Transform>().Where(t => t.name.StartsWith("BackgroundBlocker")).ToList();
+        var blockers = Blockers;
         Engine.RunFor(1f);
         Assert.Contains(blockers, b => b.gameObject.activeSelf && b.localScale.x > 2 && b.localScale.x < 98);
         Engine.RunFor(2f);
@@ -417,7 +419,7 @@ public class BoardTests : GameTest
         StartLevel();
         Transform cam = Camera.main.transform;
         Assert.Equal(new Vector3(-15f, 15.59f, -20f), cam.position);
-        var blockers = cam.Cast<Transform>().Where(t => t.name.StartsWith("BackgroundBlocker")).ToList();
+        var blockers = Blockers;
         Assert.Equal(70, blockers.Count);
         GameObject right = Field<GameObject>(GridSystem.instance, "rightArrow");
         Assert.False(right.activeSelf);

@@ -154,12 +154,10 @@ public class MenuTests : GameTest
         Assert.Equal("LevelSelector", Active);
         Holder.LoadLevel(1);
         Engine.Frames(2);
-        Input.PressKey(KeyCode.Escape);
-        Engine.Frames(2);
+        Back();
         Assert.Equal("Level1", Active);
         Application.platform = RuntimePlatform.Android;
-        Input.PressKey(KeyCode.Escape);
-        Engine.Frames(2);
+        Back();
         Assert.Equal("MenuScene", Active);
         Assert.False(Application.quitRequested);
         Input.PressKey(KeyCode.Escape);
