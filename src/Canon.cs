@@ -53,7 +53,7 @@ public class Canon : FrameRunner {
         }
 
         if (projectile && hit.Length == 1) {
-            GameObject go = Instantiate(projectile, pos, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(projectile, pos, Quaternion.identity);
             go.transform.parent = transform.parent;
             // Keeps the new projectile from colliding with its own cannon at spawn.
             Physics2D.IgnoreCollision(GetComponent<Collider2D>(), go.GetComponent<Collider2D>());

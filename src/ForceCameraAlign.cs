@@ -40,7 +40,7 @@ public class ForceCameraAlign : MonoBehaviour {
         Vector3 pos = new Vector3(3f, -4.59f, 10f);
         for (int y = 0; y < 10; y++) {
             for (int x = 0; x < 7; x++) {
-                backgroundBlockers[(y * 7) + x] = Instantiate(backgroundBlockerPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                backgroundBlockers[(y * 7) + x] = Instantiate(backgroundBlockerPrefab, Vector3.zero, Quaternion.identity);
                 backgroundBlockers[(y * 7) + x].transform.parent = transform;
                 backgroundBlockers[(y * 7) + x].transform.localPosition = pos;
                 // Columns run right to left, from local x 3 down to -3.

@@ -28,7 +28,7 @@ public class GearButton : MonoBehaviour {
         camPos.z = 10;
         // The prefab field is replaced by its own scene instance, a huge blocker on the camera
         // behind the menu.
-        backgroundBlockerPrefab = Instantiate(backgroundBlockerPrefab, camPos, Quaternion.identity) as GameObject;
+        backgroundBlockerPrefab = Instantiate(backgroundBlockerPrefab, camPos, Quaternion.identity);
         backgroundBlockerPrefab.transform.parent = Camera.main.transform;
         backgroundBlockerPrefab.transform.localScale = new Vector3(3000f, 3000f, 3000f);
         backgroundBlockerPrefab.SetActive(false);

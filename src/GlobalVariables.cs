@@ -58,7 +58,7 @@ public class GlobalVariables: MonoBehaviour
 
         funkObjects = FindObjectsOfType<SpritePulse>();
         // Every copy instantiates a bubble, including one that is about to be destroyed below.
-        currentSpeechBubble = Instantiate(speechBubbleObject, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        currentSpeechBubble = Instantiate(speechBubbleObject, new Vector3(0, 0, 0), Quaternion.identity);
       
         // A missing key counts as on; only a stored 0 turns bubbles off.
         if (PlayerPrefs.HasKey("SpeechBubblesOn") && PlayerPrefs.GetInt("SpeechBubblesOn") == 0)

@@ -79,7 +79,7 @@ public class LevelSelectShifter : MonoBehaviour {
 	}
 
 	public void ShiftLevels (int dir) { //Used for button communication
-		dir = (int) Mathf.Sign((float) dir); //Prevents crash from typo -> ShiftLevels(*2)
+		dir = (int) Mathf.Sign(dir); //Prevents crash from typo -> ShiftLevels(*2)
 
 		int cSize = lSContainers.Count;
 

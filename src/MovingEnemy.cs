@@ -19,7 +19,7 @@ public class MovingEnemy : FrameRunner
     protected override void Start()
     {
         base.Start();
-        startPosition = (Vector2)transform.localPosition;
+        startPosition = transform.localPosition;
         originalStartPosition = startPosition;
         // Target is stored relative to the parent: the enemy's local start plus the child marker's
         // local offset, e.g. start (2,1) with marker (3,0) gives (5,1).

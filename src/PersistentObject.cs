@@ -108,7 +108,7 @@ public class PersistentObject : MonoBehaviour
 
     void SpawnHighlight()
     {
-        persistentHighlight = Instantiate(persistentHighlightPrefab, transform.position, transform.rotation) as GameObject;
+        persistentHighlight = Instantiate(persistentHighlightPrefab, transform.position, transform.rotation);
         persistentHighlight.transform.parent = transform;
     }
 

@@ -39,7 +39,7 @@ public class PlayerController : FrameRunner
         // The player always starts on the fixed row y = -3.59 in local space.
         pos.y = -3.59f;
         transform.localPosition = pos;
-        startPoint = (Vector2)transform.localPosition;
+        startPoint = transform.localPosition;
         sprite = GetComponent<SpriteRenderer>();
         if (gridSystem)
         {
@@ -85,7 +85,7 @@ public class PlayerController : FrameRunner
         {
             if(gridSystem && gridSystem.snap)
             {
-                Vector2 pos = (Vector2)transform.position;
+                Vector2 pos = transform.position;
                 pos.x = Mathf.Round(pos.x);
                 pos.y = Mathf.Round(pos.y);
                 transform.position = pos;
@@ -205,7 +205,7 @@ public class PlayerController : FrameRunner
 
     private void SetCheckPoint()
     {
-        startPoint = (Vector2)transform.localPosition;
+        startPoint = transform.localPosition;
     }
 
     private void Kill()

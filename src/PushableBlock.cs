@@ -31,7 +31,7 @@ public class PushableBlock : FrameRunner {
 		// Snaps the spawn position to whole grid units before it is recorded, so the first
 		// checkpoint and every later one-unit push stay on integer cells, e.g. 3.4 becomes 3 and
 		// 3.6 becomes 4.
-		Vector2 fixPos = (Vector2)transform.position;       //Clamps each of them to nearest whole number.
+		Vector2 fixPos = transform.position;       //Clamps each of them to nearest whole number.
 		fixPos.x = Mathf.Round(fixPos.x);
 		fixPos.y = Mathf.Round(fixPos.y);
 		transform.position = fixPos;
@@ -78,7 +78,7 @@ public class PushableBlock : FrameRunner {
 	            SpeechBubble.instance.InitiateBubble(this.transform,
 	                respawnBubbleStrings[Random.Range(0, respawnBubbleStrings.Length)], textBubbleColour, bubbleColour);
 	        }
-	        transform.localPosition = (Vector3)checkpoint;
+	        transform.localPosition = checkpoint;
 	    }
 	}
 
@@ -89,7 +89,7 @@ public class PushableBlock : FrameRunner {
     /// </summary>
     void SetCheckPoint()
 	{
-		checkpoint = (Vector2)transform.localPosition;
+		checkpoint = transform.localPosition;
 	}
 
 
@@ -120,8 +120,8 @@ public class PushableBlock : FrameRunner {
 		// Half-extents minus half a cell gives the farthest cell centre a block can occupy, e.g.
 		// extents of 5 give 4.5.
 		Vector2 bounds = (Vector2)GlobalVariables.playableArea.extents - new Vector2(0.5f, 0.5f);
-		Vector2 originalPos = (Vector2)transform.position;
-		Vector2 targetPos = (Vector2)transform.position;
+		Vector2 originalPos = transform.position;
+		Vector2 targetPos = transform.position;
 		targetPos = ClampToBounds(targetPos + dir, bounds, dir);
 
 
@@ -181,7 +181,7 @@ public class PushableBlock : FrameRunner {
 
 	public void CheckForKill()
 	{
-		Vector2 extents = (Vector2)GetComponent<Collider2D>().bounds.extents;
+		Vector2 extents = GetComponent<Collider2D>().bounds.extents;
 		Collider2D[] overlaps = Physics2D.OverlapAreaAll((Vector2)transform.position - extents, (Vector2)transform.position + extents);
 		for (int i = 0; i < overlaps.Length; i++)
 		{

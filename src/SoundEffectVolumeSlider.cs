@@ -30,7 +30,7 @@ public class SoundEffectVolumeSlider : MonoBehaviour {
 
 		PlayerPrefs.SetFloat ("EffectVolume", v);
 		// The value is truncated, not rounded, e.g. 0.999 shows as 99%.
-		soundVolumeText.text = "Sound Effects Volume: " + ((int)((float)v*100)).ToString() + "%";
+		soundVolumeText.text = "Sound Effects Volume: " + ((int)(v*100)).ToString() + "%";
 	}
 
 	/// <summary>

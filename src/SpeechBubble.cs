@@ -67,7 +67,7 @@ public class SpeechBubble : MonoBehaviour
 	public void InitiateBubble(Transform t, string s, Color textColour, Color bubbleColour)
 	{
 		// Speakers more than 7.5 units from the camera show nothing and do not take the bubble.
-		if (Vector2.Distance((Vector2)Camera.main.transform.position, (Vector2)t.position) > 7.5f)
+		if (Vector2.Distance(Camera.main.transform.position, t.position) > 7.5f)
 		{
 			return;
 		}
