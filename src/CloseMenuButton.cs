@@ -33,7 +33,7 @@ public class CloseMenuButton : MonoBehaviour {
         GlobalVariables.instance.androidFocusMenu = prevFocusObject;        
     }
 
-    System.Collections.IEnumerator ResetFocus() {
+    IEnumerator ResetFocus() {
         yield return new WaitForEndOfFrame();
         GlobalVariables.instance.androidFocusMenu = prevFocusObject;
     }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class ExposeTimer : MonoBehaviour {
     [SerializeField]
-    private UnityEngine.UI.Image image;
+    private Image image;
     [SerializeField]
     private Text text;
     [SerializeField]

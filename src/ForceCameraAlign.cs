@@ -88,10 +88,10 @@ public class ForceCameraAlign : MonoBehaviour {
 	}
 
     void RevealBlock() {
-        int v = UnityEngine.Random.Range(0, 70);
+        int v = Random.Range(0, 70);
         int inc = 0;
         while (revealTracker[v]) {
-            v = UnityEngine.Random.Range(0, 70);
+            v = Random.Range(0, 70);
             inc++;
             // After 20 random misses, takes the first unrevealed index, so the loop must stop
             // while any block is still hidden.
@@ -120,7 +120,7 @@ public class ForceCameraAlign : MonoBehaviour {
         float pitch = 0.2f;
         // When closing, pitch starts higher, in step with the number of ticks over the reveal, so
         // the falling pitch ends near its start.
-        if (!reveal && tickSound) { pitch += 0.075f * ((blockRevealTime * 70 / tickSound.length)); }
+        if (!reveal && tickSound) { pitch += 0.075f * (blockRevealTime * 70 / tickSound.length); }
         if (tickSound) {
             yield return new WaitForEndOfFrame();
             // Ticks for as long as reveals keep going, louder each tick, rising in pitch on reveal

@@ -48,7 +48,7 @@ public class GearButton : MonoBehaviour {
         }
     }
 
-    System.Collections.IEnumerator ResetFocus() {
+    IEnumerator ResetFocus() {
         yield return new WaitForEndOfFrame();
         GlobalVariables.instance.androidFocusMenu = prevFocusObject;
     }

@@ -130,7 +130,7 @@ public class GridSystem : MonoBehaviour
                 {
                     if (minimapSprites != null)
                     {
-                        float dist = Vector2.Distance(minimapSprites[i].transform.position, new Vector2(cameraPos.x, cameraPos.y));
+                        float dist = Vector2.Distance(minimapSprites[i].transform.position, cameraPos);
                         if (dist < minDist)
                         {
                             minDist = dist;
@@ -362,8 +362,7 @@ public class GridSystem : MonoBehaviour
         // undoes it afterwards.
         for (int i = 0; i < spikeArray.Length; i++)
         {
-            float tempDist = Vector2.Distance(cameraPos, spikeArray[i].transform.position);
-            if (tempDist > 8.0f)
+            if (Vector2.Distance(cameraPos, spikeArray[i].transform.position) > 8.0f)
             {
                 Spikes tempSpikes = spikeArray[i].GetComponent<Spikes>();
                 if (tempSpikes)
@@ -385,9 +384,8 @@ public class GridSystem : MonoBehaviour
             if (persistentObjects[i].gameObject.layer != 11)
             {
                 // Probes one section (15 units) away in the given direction with a 1x1 box.
-                Vector2 colliderPos = (Vector2)(persistentObjects[i].transform.position) + dir.normalized * 15;
-                Vector2 boxDims = new Vector2(persistentObjects[i].bounds.extents.x, persistentObjects[i].bounds.extents.y);
-                boxDims = new Vector2(0.5f, 0.5f);
+                Vector2 colliderPos = (Vector2)persistentObjects[i].transform.position + dir.normalized * 15;
+                Vector2 boxDims = new Vector2(0.5f, 0.5f);
                 Vector2 topLeft = colliderPos - boxDims;
                 Vector2 bottomRight = colliderPos + boxDims;
                 Collider2D c2d;

@@ -103,8 +103,7 @@ public class LevelEndScoreMenu : MonoBehaviour {
 		}
 
 		//Analytics Event Calls
-		string levelCompleteStr = "Level Complete";
-		Analytics.CustomEvent (levelCompleteStr, new Dictionary<string, object> { { "Level", levelCompleted }, { "Deaths", deathCount }, { "Time To Completion", Time.timeSinceLevelLoad },
+		Analytics.CustomEvent ("Level Complete", new Dictionary<string, object> { { "Level", levelCompleted }, { "Deaths", deathCount }, { "Time To Completion", Time.timeSinceLevelLoad },
 			{ "Mover Kills", GlobalVariables.moverKills },
 			{ "Spike Kills", GlobalVariables.spikeKills },
 			{ "Cannon Kills", GlobalVariables.cannonKills }});
@@ -195,7 +194,6 @@ public class LevelEndScoreMenu : MonoBehaviour {
 		//MedalText Fading Animation
 		if (MedalText) {
 			Color col = MedalText.color;
-			col = MedalText.color;
 			col.a = Mathf.Min (col.a + Time.deltaTime, 1);
 			MedalText.color = col;
 		}
