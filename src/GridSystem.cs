@@ -373,8 +373,8 @@ public class GridSystem : MonoBehaviour
         }
 
         //Cannon and mover mask
-        int cannonMask = 13056;
-        int moverMask = 29440;
+        int cannonMask = 1 << 8 | 1 << 9 | 1 << 12 | 1 << 13;
+        int moverMask = 1 << 8 | 1 << 9 | 1 << 12 | 1 << 13 | 1 << 14;
         bool clear = true;
 
         for (int i = 0; i < persistentObjects.Count; i++)

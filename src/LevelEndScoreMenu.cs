@@ -160,7 +160,7 @@ public class LevelEndScoreMenu : MonoBehaviour {
 		}
 
 		//100% Completion Achievement
-		if ((bronzeMedals + silverMedals + goldMedals) >= 80) {
+		if ((bronzeMedals + silverMedals + goldMedals) >= GlobalVariables.noOfLevels) {
 			Social.ReportProgress("YOUR_ACHIEVEMENT_ID_ALL_LEVELS", 100.0f, (bool success) => {});
 			//No Bronze Medals
 			if (bronzeMedals == 0) {
