@@ -294,8 +294,8 @@ public class GlobalVariables: MonoBehaviour
         funkObjects = FindObjectsOfType<SpritePulse>();
         ApplyGraphicsSetting();
         GameObject levelTextObject = GameObject.Find("LevelText");
-        Text LevelText = levelTextObject ? levelTextObject.GetComponent<Text>() : null;
-        if(LevelText)
+        Text levelText = levelTextObject ? levelTextObject.GetComponent<Text>() : null;
+        if(levelText)
         {
             // Index 0 and 1 have no level label; scene index is level number plus one, so scene 2
             // shows "Level 1".
@@ -303,10 +303,10 @@ public class GlobalVariables: MonoBehaviour
             {
                 // Saves the static level, not the loaded index l.
                 PlayerPrefs.SetInt("level", level);
-                LevelText.text = "Level " + (level - 1);
+                levelText.text = "Level " + (level - 1);
             }
             else
-                LevelText.text = string.Empty;
+                levelText.text = string.Empty;
         }
     }
 

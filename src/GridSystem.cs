@@ -386,20 +386,20 @@ public class GridSystem : MonoBehaviour
                 // Probes one section (15 units) away in the given direction with a 1x1 box.
                 Vector2 colliderPos = (Vector2)persistentObjects[i].transform.position + dir.normalized * 15;
                 Vector2 boxDims = new Vector2(0.5f, 0.5f);
-                Vector2 topLeft = colliderPos - boxDims;
-                Vector2 bottomRight = colliderPos + boxDims;
+                Vector2 bottomLeft = colliderPos - boxDims;
+                Vector2 topRight = colliderPos + boxDims;
                 Collider2D c2d;
 
 				//Check cannonballs
 				if (persistentObjects [i].gameObject.layer != 12)
 				{
-					c2d = Physics2D.OverlapArea (topLeft, bottomRight, cannonMask);
+					c2d = Physics2D.OverlapArea (bottomLeft, topRight, cannonMask);
 				}
 					
 				//Or movers
 				else
 				{
-					c2d = Physics2D.OverlapArea (topLeft, bottomRight, moverMask);
+					c2d = Physics2D.OverlapArea (bottomLeft, topRight, moverMask);
 				}
 					
 				if (c2d != null)

@@ -122,21 +122,21 @@ public class MovingEnemy : FrameRunner
             }
         }
 
-        // movement is true only when the enemy stayed still; then movedThisFrame is raised just
-        // for the kill check and lowered afterwards.
-        bool movement = true;
+        // When the enemy stayed still, movedThisFrame is raised just for the kill check and
+        // lowered afterwards.
+        bool stayedStill = true;
         if (targets < 2)
         {
-            movement = false;
+            stayedStill = false;
             transform.position += new Vector3(direction.x, direction.y, 0.0f);
             movedThisFrame = true;
         }
-        if (movement)
+        if (stayedStill)
         {
             movedThisFrame = true;
         }
         CheckForKill();
-        if (movement)
+        if (stayedStill)
         {
             movedThisFrame = false;
         }
